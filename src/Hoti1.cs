@@ -124,7 +124,11 @@ public class Hoti1 : MonoBehaviour
     public void AddMaxStats(int hpBonus, float manaBonus, float staminaBonus)
     {
         MaxHP += hpBonus;
-        if (Healthbar != null) Healthbar.SetMaxHealth(MaxHP);
+        if (Healthbar != null)
+        {
+            Healthbar.SetMaxHealth(MaxHP);
+            Healthbar.SetHealth(HP);
+        }
 
         maxMana += manaBonus;
         maxStamina += staminaBonus;

@@ -251,6 +251,7 @@ public class enemy : MonoBehaviour
             3f,
             NavMesh.AllAreas))
         {
+            agent.isStopped = false;
             agent.SetDestination(hit.position);
         }
     }
@@ -261,7 +262,10 @@ public class enemy : MonoBehaviour
             SearchWalkPoint();
 
         if (WalkPointSet)
+        {
+            agent.isStopped = false;
             agent.SetDestination(walkPoint);
+        }
 
         // Within 1 unit of the point a new one is chosen on the next call.
         if ((transform.position - walkPoint).magnitude < 1f)
