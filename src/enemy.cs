@@ -262,10 +262,7 @@ public class enemy : MonoBehaviour
             SearchWalkPoint();
 
         if (WalkPointSet)
-        {
-            agent.isStopped = false;
             agent.SetDestination(walkPoint);
-        }
 
         // Within 1 unit of the point a new one is chosen on the next call.
         if ((transform.position - walkPoint).magnitude < 1f)
