@@ -100,7 +100,6 @@ namespace UnityEngine
         public void SetFloat(int nameID, float value) => floats[nameID] = value;
         public float GetFloat(int nameID) => floats.GetValueOrDefault(nameID);
         public void SetVector(int nameID, Vector4 value) => vectors[nameID] = value;
-        public Vector4 GetVector(int nameID) => vectors.GetValueOrDefault(nameID);
     }
 
     public static class Shader
