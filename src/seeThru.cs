@@ -27,9 +27,9 @@ public class seeThru : MonoBehaviour {
 		var dir = Cam.transform.position - transform.position;
         var ray = new Ray(transform.position, dir.normalized);
 
-        // Casts from the object toward the camera up to 3000 units; a hit means something blocks
-        // the view.
-        if (Physics.Raycast(ray, 3000f, Mask))
+        // Casts from the object toward the camera, no farther than the camera; a hit means something
+        // blocks the view.
+        if (Physics.Raycast(ray, dir.magnitude, Mask))
         {
             // Lerp by deltaTime times speed eases toward the target, so the hole grows and shrinks
             // gradually rather than snapping.

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Player weapon trigger: deals a fixed 15 damage to each enemy entered and triggers vampirism.
+/// Player weapon trigger: deals a fixed 15 damage to each living enemy entered and triggers vampirism.
 /// </summary>
 public class swodfdsddsfrd : MonoBehaviour
 {
@@ -16,7 +16,7 @@ public class swodfdsddsfrd : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        if (other.TryGetComponent<enemy>(out enemy enemyScript)) 
+        if (other.TryGetComponent<enemy>(out enemy enemyScript) && !enemyScript.IsDead())
         {
             enemyScript.GetAttacked(15);
             
