@@ -69,7 +69,7 @@ public static class Level
         for (int i = 1; i <= 3; i++) arms.AddState(2, "Hoti_arm_attack_light_" + i, 0.5f);
         GameObject weapon = Make("Weapon", new Vector3(0, 0, 1), hoti.transform);
         Box(weapon, new Vector3(1.5f, 2, 1.5f)).isTrigger = true;
-        weapon.AddComponent<swodfdsddsfrd>();
+        weapon.AddComponent<PlayerSword>();
         player = Set(hoti.AddComponent<Hoti1>(), ("HP", 500), ("MaxHP", 500), ("atackCol", weapon),
             ("sword_particl", Particles(hoti.transform)), ("dash_particl", Particles(hoti.transform)));
         player.Healthbar = playerBar;

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Player weapon trigger: deals a fixed 15 damage to each living enemy entered and triggers vampirism.
 /// </summary>
-public class swodfdsddsfrd : MonoBehaviour
+public class PlayerSword : MonoBehaviour
 {
     private Hoti1 playerScript;
 
